@@ -4,15 +4,6 @@ using System.Text.Json;
 
 namespace AppCenter.Services
 {
-    public class PatchRecord
-    {
-        /// <summary>
-        /// Maps each patch name to the time it was applied; a key that is present marks that patch
-        /// as already done.
-        /// </summary>
-        public Dictionary<string, DateTime> Applied { get; set; } = new();
-    }
-
     public class Settings
     {
         /// <summary>

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.Marshalling;
-using WinRt;
+using AppCenter.Services.WinRt;
 
 namespace AppCenter.Services;
 
@@ -12,7 +12,7 @@ namespace AppCenter.Services;
 //   Answer.Unanswered any failure at all, including failing to start at all:
 //                     no answer to the question, not a negative one. Two failures
 //                     in a row switch the engine off until Reset.
-static class WingetApi
+static partial class WingetApi
 {
     /// <summary>
     /// These constants stand for engine enum values. Each one must match the engine's numbering for
@@ -159,7 +159,7 @@ static class WingetApi
             Author: Text(metadata.get_Author),
             Description: Text(metadata.get_Description),
             ShortDescription: Text(metadata.get_ShortDescription),
-            PackageUrl: Text(metadata.get_PackageUrl),
+            Homepage: Text(metadata.get_PackageUrl),
             License: Text(metadata.get_License),
             LicenseUrl: Text(metadata.get_LicenseUrl),
             PrivacyUrl: Text(metadata.get_PrivacyUrl),
@@ -170,7 +170,7 @@ static class WingetApi
             PurchaseUrl: Text(metadata.get_PurchaseUrl),
             InstallationNotes: Text(metadata.get_InstallationNotes),
             Tags: Strings(metadata.get_Tags),
-            Documentations: Links(metadata.get_Documentations),
+            Documentation: Links(metadata.get_Documentations),
             Agreements: Agreements(metadata.get_Agreements)));
     }
 
@@ -370,7 +370,7 @@ static class WingetApi
 
             collected.Add(new WingetIcon(
                 Url: Text(icon.get_Url),
-                FileType: Enum.IsDefined((WingetIconType) fileType) ? (WingetIconType) fileType : default,
+                Type: Enum.IsDefined((WingetIconType) fileType) ? (WingetIconType) fileType : default,
                 Pixels: (uint) resolution < IconPixels.Length ? IconPixels[resolution] : 0,
                 Theme: Enum.IsDefined((WingetIconTheme) theme) ? (WingetIconTheme) theme : default));
         }
@@ -589,7 +589,7 @@ static class WingetApi
     // never called keep their place without parameters.
     [Guid("B375E3B9-F2E0-5C93-87A7-B67497F7E593")]
     [GeneratedComInterface]
-    internal interface IPackageManager : IInspectable
+    internal partial interface IPackageManager : IInspectable
     {
         void GetPackageCatalogs(out IntPtr references);
         /// <summary>
@@ -604,7 +604,7 @@ static class WingetApi
 
     [Guid("84354608-3C95-55F0-8836-78ADA3D2C203")]
     [GeneratedComInterface]
-    internal interface IPackageCatalogReference : IInspectable
+    internal partial interface IPackageCatalogReference : IInspectable
     {
         void get_IsComposite();
         void get_Info(out IntPtr info);
@@ -614,7 +614,7 @@ static class WingetApi
 
     [Guid("10FD6007-DA3D-529C-A917-9138AAE34C2E")]
     [GeneratedComInterface]
-    internal interface IPackageCatalogReference3 : IInspectable
+    internal partial interface IPackageCatalogReference3 : IInspectable
     {
         void get_SourceAgreements();
         void get_AcceptSourceAgreements();
@@ -623,7 +623,7 @@ static class WingetApi
 
     [Guid("12C6B72D-F7F6-501E-9CD2-DCD8B641A3AA")]
     [GeneratedComInterface]
-    internal interface IPackageCatalogReference4 : IInspectable
+    internal partial interface IPackageCatalogReference4 : IInspectable
     {
         void get_PackageCatalogBackgroundUpdateInterval();
         void put_PackageCatalogBackgroundUpdateInterval(long ticks);
@@ -631,7 +631,7 @@ static class WingetApi
 
     [Guid("FAAAA46D-78F2-5567-B228-A7A6385EAED8")]
     [GeneratedComInterface]
-    internal interface IPackageCatalogInfo : IInspectable
+    internal partial interface IPackageCatalogInfo : IInspectable
     {
         void get_Id(out IntPtr id);
         void get_Name(out IntPtr name);
@@ -640,14 +640,14 @@ static class WingetApi
 
     [Guid("AE6FB7DB-40FD-52EC-BD01-86A06681AFC3")]
     [GeneratedComInterface]
-    internal interface IPackageCatalogInfo2 : IInspectable
+    internal partial interface IPackageCatalogInfo2 : IInspectable
     {
         void get_Explicit(out byte isExplicit);
     }
 
     [Guid("7E9BD693-9A94-5EC9-8EAF-70A8156B873D")]
     [GeneratedComInterface]
-    internal interface IConnectResult : IInspectable
+    internal partial interface IConnectResult : IInspectable
     {
         void get_Status(out int status);
         void get_PackageCatalog(out IntPtr catalog);
@@ -655,7 +655,7 @@ static class WingetApi
 
     [Guid("036A0492-9532-54E2-84A0-B4418E4403B4")]
     [GeneratedComInterface]
-    internal interface IPackageCatalog : IInspectable
+    internal partial interface IPackageCatalog : IInspectable
     {
         void get_IsComposite();
         void get_Info();
@@ -665,7 +665,7 @@ static class WingetApi
 
     [Guid("21ABAA76-089D-51C5-A745-C85EEFE70116")]
     [GeneratedComInterface]
-    internal interface ICreateCompositePackageCatalogOptions : IInspectable
+    internal partial interface ICreateCompositePackageCatalogOptions : IInspectable
     {
         void get_Catalogs(out IntPtr catalogs);
         void get_CompositeSearchBehavior();
@@ -674,7 +674,7 @@ static class WingetApi
 
     [Guid("A5270EDD-7DA7-57A3-BACE-F2593553561F")]
     [GeneratedComInterface]
-    internal interface IFindPackagesOptions : IInspectable
+    internal partial interface IFindPackagesOptions : IInspectable
     {
         void get_Selectors(out IntPtr selectors);
         void get_Filters(out IntPtr filters);
@@ -684,7 +684,7 @@ static class WingetApi
 
     [Guid("D981ECA3-4DE5-5AD7-967A-698C7D60FC3B")]
     [GeneratedComInterface]
-    internal interface IPackageMatchFilter : IInspectable
+    internal partial interface IPackageMatchFilter : IInspectable
     {
         void get_Option();
         void put_Option(int option);
@@ -696,7 +696,7 @@ static class WingetApi
 
     [Guid("8760DC7A-A46B-5511-9986-826F8B0A0941")]
     [GeneratedComInterface]
-    internal interface IFindPackagesResult : IInspectable
+    internal partial interface IFindPackagesResult : IInspectable
     {
         void get_Status(out int status);
         void get_Matches(out IntPtr matches);
@@ -705,14 +705,14 @@ static class WingetApi
 
     [Guid("5500B7AE-25EB-5CD4-8FBB-9D1CB23B5696")]
     [GeneratedComInterface]
-    internal interface IMatchResult : IInspectable
+    internal partial interface IMatchResult : IInspectable
     {
         void get_CatalogPackage(out IntPtr package);
     }
 
     [Guid("7ACEAB52-4735-53D5-8FD1-8CF7F64838DC")]
     [GeneratedComInterface]
-    internal interface ICatalogPackage : IInspectable
+    internal partial interface ICatalogPackage : IInspectable
     {
         void get_Id(out IntPtr id);
         void get_Name(out IntPtr name);
@@ -725,7 +725,7 @@ static class WingetApi
 
     [Guid("13202AE0-8F11-58DD-A91C-917DF75C6DC0")]
     [GeneratedComInterface]
-    internal interface IPackageVersionInfo : IInspectable
+    internal partial interface IPackageVersionInfo : IInspectable
     {
         void GetMetadata(int field, out IntPtr value);
         void get_Id(out IntPtr id);
@@ -739,14 +739,14 @@ static class WingetApi
 
     [Guid("69BE5693-63B7-52D5-A66D-C3FC132C1C9B")]
     [GeneratedComInterface]
-    internal interface IPackageVersionInfo2 : IInspectable
+    internal partial interface IPackageVersionInfo2 : IInspectable
     {
         void CompareToVersion(IntPtr version, out int result);
     }
 
     [Guid("75A4B385-EE41-5607-A6C3-EB4DCB348093")]
     [GeneratedComInterface]
-    internal interface IPackageVersionId : IInspectable
+    internal partial interface IPackageVersionId : IInspectable
     {
         void get_PackageCatalogId(out IntPtr id);
         void get_Version(out IntPtr version);
@@ -755,7 +755,7 @@ static class WingetApi
 
     [Guid("80A48D20-594B-576A-B40E-4188EA373198")]
     [GeneratedComInterface]
-    internal interface IPackageVersionInfo4 : IInspectable
+    internal partial interface IPackageVersionInfo4 : IInspectable
     {
         void GetCatalogPackageMetadata(out IntPtr metadata);
         void GetCatalogPackageMetadataForLocale();
@@ -764,7 +764,7 @@ static class WingetApi
 
     [Guid("FFD4E24F-5ADD-5728-A9C0-D8803622A753")]
     [GeneratedComInterface]
-    internal interface ICatalogPackageMetadata : IInspectable
+    internal partial interface ICatalogPackageMetadata : IInspectable
     {
         void get_Locale(out IntPtr value);
         void get_Publisher(out IntPtr value);
@@ -792,7 +792,7 @@ static class WingetApi
 
     [Guid("2E8D35DD-7677-583C-836D-FF52EBBFF39A")]
     [GeneratedComInterface]
-    internal interface IDocumentation : IInspectable
+    internal partial interface IDocumentation : IInspectable
     {
         void get_DocumentLabel(out IntPtr label);
         void get_DocumentUrl(out IntPtr url);
@@ -800,7 +800,7 @@ static class WingetApi
 
     [Guid("077C0159-5516-5920-9E8E-F15704224C42")]
     [GeneratedComInterface]
-    internal interface IPackageAgreement : IInspectable
+    internal partial interface IPackageAgreement : IInspectable
     {
         void get_Label(out IntPtr label);
         void get_Text(out IntPtr text);
@@ -809,7 +809,7 @@ static class WingetApi
 
     [Guid("B82BD1FA-E49A-5AD4-96F9-827B46E735A4")]
     [GeneratedComInterface]
-    internal interface IVectorViewOfCatalogReference : IInspectable
+    internal partial interface IVectorViewOfCatalogReference : IInspectable
     {
         void GetAt(uint index, out IntPtr item);
         void get_Size(out uint size);
@@ -817,7 +817,7 @@ static class WingetApi
 
     [Guid("40748917-9F09-540A-B286-F3E291F19D5C")]
     [GeneratedComInterface]
-    internal interface IVectorOfCatalogReference : IInspectable
+    internal partial interface IVectorOfCatalogReference : IInspectable
     {
         /// <summary>
         /// Append is reached only by keeping all seven earlier vector slots in their places.
@@ -834,7 +834,7 @@ static class WingetApi
 
     [Guid("C7F2899B-D2B8-5EEA-A4F2-B637D1B2B792")]
     [GeneratedComInterface]
-    internal interface IVectorOfMatchFilter : IInspectable
+    internal partial interface IVectorOfMatchFilter : IInspectable
     {
         void GetAt();
         void get_Size();
@@ -848,7 +848,7 @@ static class WingetApi
 
     [Guid("1D883FEA-7C0B-5F4B-B3FA-0CFD50D09FAB")]
     [GeneratedComInterface]
-    internal interface IVectorViewOfMatchResult : IInspectable
+    internal partial interface IVectorViewOfMatchResult : IInspectable
     {
         void GetAt(uint index, out IntPtr item);
         void get_Size(out uint size);
@@ -856,7 +856,7 @@ static class WingetApi
 
     [Guid("2F13C006-A03A-5F69-B090-75A43E33423E")]
     [GeneratedComInterface]
-    internal interface IVectorViewOfString : IInspectable
+    internal partial interface IVectorViewOfString : IInspectable
     {
         void GetAt(uint index, out IntPtr item);
         void get_Size(out uint size);
@@ -864,7 +864,7 @@ static class WingetApi
 
     [Guid("99E04C3C-19FE-540B-894F-AA33A16B3C72")]
     [GeneratedComInterface]
-    internal interface IVectorViewOfDocumentation : IInspectable
+    internal partial interface IVectorViewOfDocumentation : IInspectable
     {
         void GetAt(uint index, out IntPtr item);
         void get_Size(out uint size);
@@ -872,7 +872,7 @@ static class WingetApi
 
     [Guid("83ED4BDF-C17C-543B-9EEB-58063C31D0C5")]
     [GeneratedComInterface]
-    internal interface IVectorViewOfAgreement : IInspectable
+    internal partial interface IVectorViewOfAgreement : IInspectable
     {
         void GetAt(uint index, out IntPtr item);
         void get_Size(out uint size);
@@ -880,7 +880,7 @@ static class WingetApi
 
     [Guid("80E3FFEC-CB53-52D8-9BC7-005BA4634695")]
     [GeneratedComInterface]
-    internal interface IVectorViewOfVersionId : IInspectable
+    internal partial interface IVectorViewOfVersionId : IInspectable
     {
         void GetAt(uint index, out IntPtr item);
         void get_Size(out uint size);
@@ -888,7 +888,7 @@ static class WingetApi
 
     [Guid("90D54C45-4F49-5CE7-8337-1F150D853A32")]
     [GeneratedComInterface]
-    internal interface IIcon : IInspectable
+    internal partial interface IIcon : IInspectable
     {
         void get_Url(out IntPtr url);
         void get_FileType(out int type);
@@ -898,7 +898,7 @@ static class WingetApi
 
     [Guid("CD4CCBDF-4A82-50F6-BFBB-AA0B8DD8BECA")]
     [GeneratedComInterface]
-    internal interface IVectorViewOfIcon : IInspectable
+    internal partial interface IVectorViewOfIcon : IInspectable
     {
         void GetAt(uint index, out IntPtr item);
         void get_Size(out uint size);
