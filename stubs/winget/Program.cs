@@ -1,0 +1,2 @@
+// Stand-in for the winget command.
+return 0;
