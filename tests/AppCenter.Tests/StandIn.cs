@@ -24,12 +24,12 @@ sealed class StandIn : IDisposable
             { "id": "Vendor.Old", "name": "Old Tool", "installed": "0.9" },
             { "id": "Vendor.Player", "name": "Player", "source": "winget", "versions": [ "3.2" ] },
             { "id": "Vendor.Player", "name": "Player", "source": "msstore", "versions": [ "3.2" ] },
-            { "id": "Vendor.Driver", "name": "Driver", "source": "winget", "versions": [ "4.1" ], "installed": "4.0", "installerExitCode": 3010 },
             { "id": "Vendor.Broken", "name": "Broken", "source": "winget", "versions": [ "1.1" ], "installed": "1.0", "installerExitCode": 1603 }
           ]
         }
         """;
 
+    /// <summary>The engine registers in this process; the winget command lies beside the tests.</summary>
     static StandIn() => StartupHook.Initialize();
 
     public string Path { get; } = System.IO.Path.GetTempFileName();

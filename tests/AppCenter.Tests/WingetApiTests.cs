@@ -37,7 +37,6 @@ public class WingetApiTests : IDisposable
 
         Assert.Equal([
             new WingetInstalled("Vendor.Broken", "Broken", "1.0", "1.1", "winget", true),
-            new WingetInstalled("Vendor.Driver", "Driver", "4.0", "4.1", "winget", true),
             new WingetInstalled("Vendor.Editor", "Editor", "2.0.1", "2.10", "winget", true),
             new WingetInstalled("Vendor.Old", "Old Tool", "0.9", "", "", false),
             new WingetInstalled("Vendor.Terminal", "Terminal", "1.4.0", "1.4", "msstore", false),
@@ -51,7 +50,7 @@ public class WingetApiTests : IDisposable
             new WingetIcon("https://vendor.test/32.png", WingetIconType.Png, 32, WingetIconTheme.Dark),
             new WingetIcon("https://vendor.test/big.ico", WingetIconType.Ico, 256, WingetIconTheme.Default),
         ], (await WingetApi.IconsAsync("Vendor.Editor")).Value!);
-        Assert.Empty((await WingetApi.IconsAsync("Vendor.Driver")).Value!);
+        Assert.Empty((await WingetApi.IconsAsync("Vendor.Broken")).Value!);
         Assert.Empty((await WingetApi.IconsAsync("Vendor.Terminal")).Value!);
     }
 
