@@ -108,6 +108,8 @@ internal static class WingetErrors
         ("No installed package found", WingetFailure.NotFound),
         ("No package found", WingetFailure.NotFound),
         ("already installed", WingetFailure.AlreadyInstalled),
+        ("There is already a pin", WingetFailure.PinExists),
+        ("There is no pin", WingetFailure.NoPin),
     ];
 
     /// <summary>What failed, by the exit code, else by the texts in the message and output.</summary>
