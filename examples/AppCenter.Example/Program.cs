@@ -43,9 +43,9 @@ switch (args)
     case ["update-all"]:
         var rows = await WingetApi.CheckForUpdatesAsync();
         if (!rows.Answered) return Unanswered();
-        var all = await Run(new Operation { Key = Operation.UpdateAllKey, PackageName = "all packages", Kind = OperationKind.UpdateAll },
-            rows.Value!.Where(row => row.IsUpdate).ToList());
-        foreach (var row in rows.Value!.Where(row => row.IsUpdate))
+        var updates = rows.Value!.Where(row => row.IsUpdate).ToList();
+        var all = await Run(new Operation { Key = Operation.UpdateAllKey, PackageName = "all packages", Kind = OperationKind.UpdateAll }, updates);
+        foreach (var row in updates)
             Console.WriteLine($"{row.Id}: {(all.WasUpdated(row.Id) ? "updated" : all.FailureFor(row.Id))}{(all.NeedsRestart(row.Id) ? " (restart needed)" : "")}");
         return all.Failed ? 1 : 0;
 

@@ -63,6 +63,11 @@ sealed class Catalog
 
         static long Part(string[] parts, int i) => i < parts.Length && long.TryParse(parts[i], out var n) ? n : 0;
     }
+
+    /// <summary>Each version that the offers carry, with its offer, newest first.</summary>
+    public static IEnumerable<(Package Offer, string Version)> Newest(IEnumerable<Package> offers) =>
+        offers.SelectMany(offer => offer.Versions.Select(version => (offer, version)))
+            .OrderByDescending(offered => offered.version, Comparer<string>.Create(Compare));
 }
 
 sealed record Source(string Id, string Name, string Type, bool Explicit = false);
@@ -92,9 +97,6 @@ sealed class Package
 
     public string? Field(string name) =>
         Fields.TryGetValue(name, out var value) && value.ValueKind == JsonValueKind.String ? value.GetString() : null;
-
-    /// <summary>The versions offered, newest first.</summary>
-    public List<string> Ranked() => Versions.OrderDescending(Comparer<string>.Create(Catalog.Compare)).ToList();
 }
 
 [GeneratedComClass]

@@ -144,9 +144,8 @@ sealed partial class CatalogPackage : Inspectable, ICatalogPackage
     {
         (_id, _name) = (id, name);
         _installed = catalog.Entries(id).FirstOrDefault(entry => entry.Installed is not null);
-        _available = offers
-            .SelectMany(offer => offer.Versions.Select(version => (offer, catalog.SourceNamed(offer.Source)!.Id, version)))
-            .OrderByDescending(offered => offered.version, Comparer<string>.Create(Catalog.Compare))
+        _available = Catalog.Newest(offers)
+            .Select(offered => (offered.Offer, catalog.SourceNamed(offered.Offer.Source)!.Id, offered.Version))
             .ToList();
     }
 

@@ -14,11 +14,7 @@ var installed = entries.Find(entry => entry.Installed is not null);
 var name = entries.FirstOrDefault()?.Name ?? id;
 var pinned = entries.Any(entry => entry.Pinned);
 // An explicit source is searched only when named, and this stand-in names none.
-var newest = entries
-    .Where(entry => catalog.SourceNamed(entry.Source) is { Explicit: false })
-    .SelectMany(offer => offer.Versions.Select(version => (Offer: offer, Version: version)))
-    .OrderByDescending(offered => offered.Version, Comparer<string>.Create(Catalog.Compare))
-    .FirstOrDefault();
+var newest = Catalog.Newest(entries.Where(entry => catalog.SourceNamed(entry.Source) is { Explicit: false })).FirstOrDefault();
 
 return verb switch
 {
