@@ -12,12 +12,12 @@ public sealed class Operation
     /// Package ids are compared ignoring case, so the same id in different casing is one entry in
     /// every set.
     /// </summary>
-    private readonly System.Collections.Generic.Dictionary<string, string> _failures = new(System.StringComparer.OrdinalIgnoreCase);
-    private readonly System.Collections.Generic.HashSet<string> _updated = new(System.StringComparer.OrdinalIgnoreCase);
-    private readonly System.Collections.Generic.HashSet<string> _needRestart = new(System.StringComparer.OrdinalIgnoreCase);
-    private readonly System.Collections.Generic.HashSet<string> _wantAdmin = new(System.StringComparer.OrdinalIgnoreCase);
-    private readonly System.Collections.Generic.HashSet<string> _needReinstall = new(System.StringComparer.OrdinalIgnoreCase);
-    private readonly System.Collections.Generic.HashSet<string> _cannotUpdate = new(System.StringComparer.OrdinalIgnoreCase);
+    private readonly Dictionary<string, string> _failures = new(StringComparer.OrdinalIgnoreCase);
+    private readonly HashSet<string> _updated = new(StringComparer.OrdinalIgnoreCase);
+    private readonly HashSet<string> _needRestart = new(StringComparer.OrdinalIgnoreCase);
+    private readonly HashSet<string> _wantAdmin = new(StringComparer.OrdinalIgnoreCase);
+    private readonly HashSet<string> _needReinstall = new(StringComparer.OrdinalIgnoreCase);
+    private readonly HashSet<string> _cannotUpdate = new(StringComparer.OrdinalIgnoreCase);
 
     /// <summary>The identifier of the item being worked on in a batch. Empty between items.</summary>
     public string CurrentItem { get; private set; } = string.Empty;
@@ -75,7 +75,7 @@ public sealed class Operation
         _failures.TryGetValue(id, out var reason) ? reason : string.Empty;
 
     /// <summary>Every item this run tried and failed to update.</summary>
-    public System.Collections.Generic.IReadOnlyCollection<string> FailedItems =>
+    public IReadOnlyCollection<string> FailedItems =>
         _failures.Keys;
 
     /// <summary>Whether a package was updated during this run.</summary>
@@ -243,7 +243,7 @@ public sealed class Operation
     }
 
     private static bool Says(string line, string marker) =>
-        line.Contains(marker, System.StringComparison.OrdinalIgnoreCase);
+        line.Contains(marker, StringComparison.OrdinalIgnoreCase);
 
     internal void Complete(WingetResult? result, string? error)
     {
