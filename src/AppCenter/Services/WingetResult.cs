@@ -13,9 +13,9 @@ namespace AppCenter.Services
         /// </summary>
         public RestartNeed Restart => ExitCode switch
         {
-            _RebootRequiredToFinish => RestartNeed.ToFinish,
-            _RebootRequiredForInstall => RestartNeed.ToRetry,
-            _RebootInitiated or RebootInitiatedMsi => RestartNeed.Underway,
+            RebootRequiredToFinish => RestartNeed.ToFinish,
+            RebootRequiredForInstall => RestartNeed.ToRetry,
+            RebootInitiated or RebootInitiatedMsi => RestartNeed.Underway,
             RebootRequiredMsi => RestartNeed.ToFinish,
             _ => RestartNeed.None,
         };
@@ -24,9 +24,9 @@ namespace AppCenter.Services
         public bool Installed =>
             Success || Restart is RestartNeed.ToFinish or RestartNeed.Underway;
 
-        private const int _RebootRequiredToFinish = -1978334967;
-        private const int _RebootRequiredForInstall = -1978334966;
-        private const int _RebootInitiated = -1978334965;
+        private const int RebootRequiredToFinish = -1978334967;
+        private const int RebootRequiredForInstall = -1978334966;
+        private const int RebootInitiated = -1978334965;
         private const int RebootRequiredMsi = 3010;
         private const int RebootInitiatedMsi = 1641;
     }
