@@ -4,8 +4,7 @@
 internal struct CatalogPackageMetadataVtable;
 internal struct CatalogPackageVtable;
 internal struct DocumentationVtable;
-internal struct IFindPackagesResultVtable;
-internal struct IPackageMatchFilterVtable;
+internal struct FindPackagesResultVtable;
 internal struct IterableOfPackageVtable;
 internal struct IterableOfStringVtable;
 internal struct IteratorOfPackageVtable;
@@ -13,6 +12,7 @@ internal struct MapViewOfStoreProductVtable;
 internal struct MatchResultVtable;
 internal struct PackageAgreementVtable;
 internal struct PackageManagerVtable;
+internal struct PackageMatchFilterVtable;
 internal struct PackageVersionIdVtable;
 internal struct PackageVersionInfo2Vtable;
 internal struct PackageVersionInfo4Vtable;

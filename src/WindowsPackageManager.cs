@@ -18,7 +18,7 @@ internal unsafe interface IPackageMatchFilterAbi : IPackageMatchFilter, IInspect
     /// the field could move, native callers would hold a stale pointer.
     /// </summary>
     [FixedAddressValueType]
-    public static readonly IPackageMatchFilterVtable Vtable;
+    public static readonly PackageMatchFilterVtable Vtable;
 
     /// <summary>
     /// The inspectable members are never dispatched through this managed interface; native callers
@@ -118,7 +118,7 @@ internal unsafe class FindPackagesResultMarshaller : IIUnknownInterfaceType {
 [DynamicInterfaceCastableImplementation]
 internal unsafe interface IFindPackagesResultAbi : IFindPackagesResult, IInspectable {
     [FixedAddressValueType]
-    public static readonly IFindPackagesResultVtable Vtable;
+    public static readonly FindPackagesResultVtable Vtable;
 
     void IInspectable.GetIids(out uint count, out nint iids) => throw new UnreachableException();
     void IInspectable.GetRuntimeClassName(out nint name) => throw new UnreachableException();
@@ -537,14 +537,13 @@ internal unsafe interface IVectorOfCatalogReferenceAbi : IVectorOfCatalogReferen
 }
 
 /// <summary>
-/// The function table here comes from the pending interface itself, not from a separate interface
-/// with an Abi suffix as in the other marshallers.
+/// Same pairing of interface ID and function table, for the writable list of match filters.
 /// </summary>
-internal unsafe class PendingInterfaceMarshaller : IIUnknownInterfaceType {
+internal unsafe class VectorOfMatchFilterMarshaller : IIUnknownInterfaceType {
     /// <summary>
     /// Gets a pointer to the managed dispatch implementation function table.
     /// </summary>
-    public static void** ManagedVirtualMethodTable => (void**)Unsafe.AsPointer(in IPendingInterface.Vtable);
+    public static void** ManagedVirtualMethodTable => (void**)Unsafe.AsPointer(in IVectorOfMatchFilterAbi.Vtable);
 
     /// <summary>
     /// Gets the interface ID for the wrapped object.

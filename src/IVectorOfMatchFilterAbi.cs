@@ -5,11 +5,11 @@ using AppCenter.Services.WinRt;
 using static AppCenter.Services.WingetApi;
 
 /// <summary>
-/// The castable view of the match-filter list that <see cref="PendingInterfaceMarshaller" />
+/// The castable view of the match-filter list that <see cref="VectorOfMatchFilterMarshaller" />
 /// pairs with that list's interface ID.
 /// </summary>
 [DynamicInterfaceCastableImplementation]
-internal unsafe interface IPendingInterface : IVectorOfMatchFilter, IInspectable {
+internal unsafe interface IVectorOfMatchFilterAbi : IVectorOfMatchFilter, IInspectable {
     [FixedAddressValueType]
     public static readonly VectorOfMatchFilterVtable Vtable;
 
